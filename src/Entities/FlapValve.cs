@@ -1,0 +1,10 @@
+namespace FendaVia.ICM.Entities
+{
+    public class FlapValve : Link
+    {
+        public FlapValve(LinkType linkType)
+        {
+            Type = linkType;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace FendaVia.ICM.Entities
+{
+    public class Manhole : Node
+    {
+        public Manhole()
+        {
+        }
+
+    }
+}

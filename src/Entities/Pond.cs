@@ -1,0 +1,9 @@
+namespace FendaVia.ICM.Entities
+{
+    public class Pond : Node
+    {
+        public Pond()
+        {
+        }
+    }
+}

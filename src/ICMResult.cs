@@ -1,0 +1,66 @@
+using System.Runtime.Serialization;
+
+namespace FendaVia.ICM
+{
+    /// <summary>
+    /// States a simulation can be in. The contract namespace has to match on both ends for
+    /// serialization.
+    /// </summary>
+    [DataContract(Namespace = "http://schemas.fendavia.com/influx/icm/1.0.0")]
+    public enum ICMSimStatus
+    {
+        [EnumMember] Running,
+        [EnumMember] Success,
+        [EnumMember] Fail,
+        [EnumMember] Active,
+        [EnumMember] None,
+        [EnumMember] Cancelled
+    }
+
+    /// <summary>
+    /// Type tags written in RANGE records.
+    /// </summary>
+    [DataContract(Namespace = "http://schemas.fendavia.com/influx/icm/1.0.0")]
+    public enum RangeType
+    {
+        [EnumMember] T, //Time.
+        [EnumMember] Z, //Local node level.
+        [EnumMember] Q, //Flow
+        /// <summary>
+        /// Y has no case in the range classes shown here.
+        /// </summary>
+        [EnumMember] Y
+    }
+
+    /// <summary>
+    /// Ways an RTC input can be read.
+    /// </summary>
+    [DataContract(Namespace = "http://schemas.fendavia.com/influx/icm/1.0.0")]
+    public enum InputType
+    {
+        [EnumMember] LEV,
+        [EnumMember] QIN,
+        [EnumMember] RED,
+        [EnumMember] RTC
+    }
+
+    /// <summary>
+    /// The kinds of regulator that an RTCRegulator can drive.
+    /// </summary>
+    [DataContract(Namespace = "http://schemas.fendavia.com/influx/icm/1.0.0")]
+    public enum RegulatorType
+    {
+        [EnumMember] PUMP,
+        [EnumMember] WEIR,
+        [EnumMember] GATE
+    }
+
+    [DataContract(Namespace = "http://schemas.fendavia.com/influx/icm/1.0.0")]
+    public enum ICMExecutionResult
+    {
+        [EnumMember] Success,
+        [EnumMember] Error,
+        [EnumMember] Cancelled
+    }
+
+}
