@@ -96,7 +96,7 @@ namespace FendaVia.ICM
             builder.AppendLine();
             #endregion
             #region exportResult
-            BuildExportResultList(parameters.ResultTypesToExport);
+            builder.Append(BuildExportResultList(parameters.ResultTypesToExport));
             #endregion
             #region SelectionNodes/Links
             if (parameters.SelectedNodeIDs != null || parameters.SelectedLinkIDs != null)
