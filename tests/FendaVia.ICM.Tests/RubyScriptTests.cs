@@ -17,6 +17,11 @@ namespace FendaVia.ICM.Tests
             return parameters;
         }
 
+        private static string Script(RunParameters parameters)
+        {
+            return RubyScriptHelper.BuildExecutionScript(parameters, Start, Start.AddHours(1), TimeSpan.FromSeconds(60));
+        }
+
         [Fact]
         public void BuildExecutionScript_RunsSimulationAndExportsFilteredResults()
         {
@@ -58,7 +63,7 @@ namespace FendaVia.ICM.Tests
             Assert.EndsWith("[" + Environment.NewLine + "[\"Link\",[\"volume\", \"pmpstate\"]]]" + Environment.NewLine,
                 RubyScriptHelper.BuildExportResultList(new List<ICMResultType> { ICMResultType.LinkVolume, ICMResultType.LinkPumpState }));
 
-            var script = RubyScriptHelper.BuildExecutionScript(Parameters(), Start, Start.AddHours(1), TimeSpan.FromSeconds(60));
+            var script = Script(Parameters());
             Assert.DoesNotContain("attributeFilterArray = [", script);
             Assert.Contains("attributeFilterArray = nil", script);
         }
@@ -70,7 +75,7 @@ namespace FendaVia.ICM.Tests
             parameters.RunName = "O'Brien";
             parameters.ModelGroup = @"A\B";
 
-            var script = RubyScriptHelper.BuildExecutionScript(parameters, Start, Start.AddHours(1), TimeSpan.FromSeconds(60));
+            var script = Script(parameters);
 
             Assert.Contains(@"model_group = db.model_object 'MODG~A\\B'", script);
             Assert.Contains(@"run = model_group.new_run('O\'Brien',", script);
@@ -80,13 +85,13 @@ namespace FendaVia.ICM.Tests
         public void BuildExecutionScript_PreviousRunAndSaveFinalState()
         {
             var parameters = Parameters();
-            var script = RubyScriptHelper.BuildExecutionScript(parameters, Start, Start.AddHours(1), TimeSpan.FromSeconds(60));
+            var script = Script(parameters);
             Assert.Contains("previous_run = model_group.find_child_model_object 'Run','Run0'", script);
             Assert.Contains("previousFolder = File.join(File.expand_path('..', current_directory), 'Run0', 'Output', guid_db)", script);
             Assert.DoesNotContain("Save Final State", script);
 
             parameters.SaveResultAtEnd = true;
-            script = RubyScriptHelper.BuildExecutionScript(parameters, Start, Start.AddHours(1), TimeSpan.FromSeconds(60));
+            script = Script(parameters);
             Assert.Contains("runParamHash['Save Final State'] = true", script);
         }
 
@@ -94,11 +99,11 @@ namespace FendaVia.ICM.Tests
         public void BuildExecutionScript_SelectionListOnlyWhenIdsGiven()
         {
             var parameters = Parameters();
-            Assert.DoesNotContain("Selection List", RubyScriptHelper.BuildExecutionScript(parameters, Start, Start.AddHours(1), TimeSpan.FromSeconds(60)));
+            Assert.DoesNotContain("Selection List", Script(parameters));
 
             parameters.SelectedNodeIDs.Add("N1");
             parameters.SelectedLinkIDs.Add("N1.1");
-            var script = RubyScriptHelper.BuildExecutionScript(parameters, Start, Start.AddHours(1), TimeSpan.FromSeconds(60));
+            var script = Script(parameters);
 
             Assert.Contains("selection = model_group.new_model_object('Selection List', 'Run1MySelection')", script);
             Assert.Contains("ro = on.row_object '_nodes', 'N1'", script);
@@ -116,8 +121,9 @@ namespace FendaVia.ICM.Tests
                 Assert.Contains($"child_object = model_group.find_child_model_object '{type}','{name}'" + Environment.NewLine + "if (!child_object.nil?)" + Environment.NewLine + " child_object.delete", delete);
             }
 
-            Assert.Contains("runList = File.join(current_directory, 'ResultRunList.txt')", RubyScriptHelper.BuildListRunScript());
-            Assert.Contains("if (c.type == 'Run')", RubyScriptHelper.BuildListRunScript());
+            var list = RubyScriptHelper.BuildListRunScript();
+            Assert.Contains("runList = File.join(current_directory, 'ResultRunList.txt')", list);
+            Assert.Contains("if (c.type == 'Run')", list);
 
             var verify = RubyScriptHelper.BuildVerificationScript("Group", "Run1", ICMObjectType.Run);
             Assert.Contains("modelObject = modelGroup.find_child_model_object 'Run','Run1'", verify);
