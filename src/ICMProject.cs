@@ -84,8 +84,7 @@ namespace FendaVia.ICM
             project.Links.AddRange(sluices.Where(e => e != null));
             project.Links.AddRange(weirs.Where(e => e != null));
 
-            // Logs the link count through the same resource message used for the node count.
-            TraceSource.TraceInformation(string.Format(CultureInfo.CurrentCulture, ICMResources.ReadNodes, project.Links.Count()));
+            TraceSource.TraceInformation(string.Format(CultureInfo.CurrentCulture, ICMResources.ReadLinks, project.Links.Count()));
             return project;
         }
 

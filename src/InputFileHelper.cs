@@ -94,11 +94,11 @@ namespace FendaVia.ICM
                     var stringLine = string.Empty;
                     foreach (var sample in inputData.Datas)
                     {
-                        // N10 with the invariant culture gives ten decimals and comma group
+                        // F10 with the invariant culture gives ten decimals and no group
                         // separators. Keeping the first 8 characters gives every value a fixed
                         // 8-column field. For example, 1.5 becomes "1.500000" and 1234.5 becomes
-                        // "1,234.50".
-                        var convertedValue = $"{sample.Datas[i].ToString("N10", CultureInfo.InvariantCulture)}";
+                        // "1234.500".
+                        var convertedValue = $"{sample.Datas[i].ToString("F10", CultureInfo.InvariantCulture)}";
                         stringLine += $"{convertedValue.Substring(0, 8)}";
                     }
                     icmFile.AppendLine($"{stringLine}");
@@ -160,7 +160,7 @@ namespace FendaVia.ICM
                         // The same 8-character truncation as the inflow and level files applies
                         // after scaling to the hourly rate.
                         var rainfallResult = sample.Datas[i] * ratio;
-                        var convertedValue = $"{rainfallResult.ToString("N10", CultureInfo.InvariantCulture)}";
+                        var convertedValue = $"{rainfallResult.ToString("F10", CultureInfo.InvariantCulture)}";
                         stringLine += $"{convertedValue.Substring(0, 8)}";
                     }
                     icmFile.AppendLine($"{stringLine}");
@@ -172,9 +172,9 @@ namespace FendaVia.ICM
             }
             catch (Exception ex)
             {
-                // Every failure in this block, not only a length mismatch, comes out as an
-                // InvalidDataException built from this resource message.
-                throw new InvalidDataException(string.Format(CultureInfo.CurrentCulture, ICMResources.InputNotHaveSameNumberElement, ex));
+                // Every failure in this block comes out as an InvalidDataException that keeps the
+                // original exception, as in CreateICMFileQinOrLev.
+                throw new InvalidDataException($"Can't create the file : {ex.Message}", ex);
             }
 
         }
@@ -184,7 +184,7 @@ namespace FendaVia.ICM
             // write new files
             if (input?.Datas.Count > 0)
             {
-                string filename = null;
+                string filename = string.Empty;
                 string fileContent = null;
                 // Each input type writes a fixed file name. BuildExecutionScript looks for these
                 // same names under "Input".

@@ -257,7 +257,7 @@ namespace FendaVia.ICM
 
         /// <summary>
         /// Returns the line index where new rules for the regulator should go, or -1 when no
-        /// section line contains its name.
+        /// section line names it.
         /// </summary>
         public static int FindNextRegulatorIndex(string regulatorName, List<string> baseRTCContent)
         {
@@ -278,16 +278,16 @@ namespace FendaVia.ICM
 
                 // Lines with none of these rule-level prefixes are taken as section lines.
                 var sections = baseRTCContent.Where(c => filters.All(e => !c.StartsWith(e))).ToList();
-                // SingleOrDefault throws if more than one section line contains the name,
-                // including names that are substrings of another regulator's name.
-                var section = sections.SingleOrDefault(e => e.Contains(regulatorName) || e.Contains(string.Format("\"{0}\"", regulatorName)));
+                // The name must stand quoted or as the line's first field, so a name that is a
+                // substring of another regulator's name does not match that regulator's line.
+                var section = sections.SingleOrDefault(e => e.TrimStart().Split(' ')[0] == regulatorName || e.Contains(string.Format("\"{0}\"", regulatorName)));
                 if (section != null)
                 {
                     var index = sections.IndexOf(section);
                     var currentIndex = baseRTCContent.FindIndex(s => s == section);
                     // When the regulator's section is the last one, the insertion point is the
-                    // last line of the content.
-                    nextIndex = baseRTCContent.Count - 1;
+                    // end of the content, whose terminator the caller has already dropped.
+                    nextIndex = baseRTCContent.Count;
                     if (sections.Count > index + 1)
                     {
                         var nextSection = sections[index + 1];

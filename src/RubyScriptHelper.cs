@@ -295,16 +295,16 @@ namespace FendaVia.ICM
 
         public static string AddResultFilter(List<ICMResultType> types)
         {
-            var linkAttributeList = types.Select(type => type.ToString().StartsWith("Node"));
-            var nodeAttributeList = types.Select(type => type.ToString().StartsWith("Link"));
+            var linkAttributeList = types.Where(type => type.ToString().StartsWith("Node"));
+            var nodeAttributeList = types.Where(type => type.ToString().StartsWith("Link"));
 
-            var nodeList = string.Join(", ", linkAttributeList.Select(item => "\"" + item.ToString() + "\""));
-            nodeList = string.Join("[", nodeList, "]");
-            nodeList = string.Join("[ \"Node\"", ",", nodeList, "]");
-            var linkList = string.Join(", ", nodeAttributeList.Select(item => "\"" + item.ToString() + "\""));
-            linkList = string.Join("[", linkList, "]");
-            linkList = string.Join("[ \"Link\"", ",", linkList, "]");
-            var attributeList = string.Join("[", nodeList, ",", linkList, "]");
+            var nodeList = string.Join(", ", linkAttributeList.Select(item => "\"" + ICMResultTypeParser.ToString(item) + "\""));
+            nodeList = string.Concat("[", nodeList, "]");
+            nodeList = string.Concat("[ \"Node\"", ",", nodeList, "]");
+            var linkList = string.Join(", ", nodeAttributeList.Select(item => "\"" + ICMResultTypeParser.ToString(item) + "\""));
+            linkList = string.Concat("[", linkList, "]");
+            linkList = string.Concat("[ \"Link\"", ",", linkList, "]");
+            var attributeList = string.Concat("[", nodeList, ",", linkList, "]");
             return $"attributeFilterArray = {attributeList}";
         }
 

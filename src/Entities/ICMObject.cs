@@ -14,10 +14,10 @@ namespace FendaVia.ICM.Entities
         {
             var result = new List<string>();
             var doubleSplitFormat = new[] { "," };
-            var charactersToTrimEnd = new[] { ';', '"' };
-            // Only the first leading quote and any trailing quotes or semicolons are stripped from
-            // the whole line before it is split.
-            var stringdoubleArray = line.TrimStart('"').TrimEnd(charactersToTrimEnd).Split(doubleSplitFormat, StringSplitOptions.None);
+            var charactersToTrimEnd = new[] { ';' };
+            // Only trailing semicolons are stripped from the whole line before it is split; the
+            // quotes of a first or last field are kept so that field is joined like any other.
+            var stringdoubleArray = line.TrimEnd(charactersToTrimEnd).Split(doubleSplitFormat, StringSplitOptions.None);
             var doubleQuotes = string.Empty;
             foreach (var s in stringdoubleArray)
             {

@@ -57,16 +57,16 @@ namespace FendaVia.ICM.Tests
             var project = ICMProject.Read(new[]
             {
                 "**** hw_node",
-                "node_id,notes,node_type,ground_level",
+                "node_id,notes,node_type,ground_level,remarks",
                 "",
-                "ST1,\"north, upper\",Storage,50",
+                "ST1,\"north, upper\",Storage,50,none",
                 "   ",
-                "PD1,plain,Pond,51",
+                "\"PD1, west\",plain,Pond,51,\"dry, kept\"",
             });
 
             Assert.Collection(project.Nodes,
                 node => { Assert.IsType<Storage>(node); Assert.Equal(50, node.GroundLevel); },
-                node => { Assert.IsType<Pond>(node); Assert.Equal(51, node.GroundLevel); });
+                node => { Assert.IsType<Pond>(node); Assert.Equal("PD1, west", node.NameId); Assert.Equal(51, node.GroundLevel); });
             Assert.Empty(project.Links);
         }
 

@@ -63,6 +63,9 @@ namespace FendaVia.ICM.Tests
             Assert.EndsWith("[" + Environment.NewLine + "[\"Link\",[\"volume\", \"pmpstate\"]]]" + Environment.NewLine,
                 RubyScriptHelper.BuildExportResultList(new List<ICMResultType> { ICMResultType.LinkVolume, ICMResultType.LinkPumpState }));
 
+            Assert.Equal("attributeFilterArray = [[ \"Node\",[\"depnod\"]],[ \"Link\",[\"ds_flow\", \"volume\"]]]",
+                RubyScriptHelper.AddResultFilter(new List<ICMResultType> { ICMResultType.NodeLevel, ICMResultType.LinkDsFlow, ICMResultType.LinkVolume }));
+
             var script = Script(Parameters());
             Assert.DoesNotContain("attributeFilterArray = [", script);
             Assert.Contains("attributeFilterArray = nil", script);

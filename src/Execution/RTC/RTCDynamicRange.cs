@@ -35,7 +35,7 @@ namespace FendaVia.ICM.Execution.RTC
             if (!Min.HasValue && !Max.HasValue) return result.ToString();
 
             if (Min.HasValue) AppendTimeRangeValue(result, Min.Value);
-            else result.Append("              ");
+            else result.Append("               ");
             // When only Min is given, nothing is written after it.
             if (Max.HasValue) AppendTimeRangeValue(result, Max.Value);
 
