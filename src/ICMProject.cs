@@ -153,14 +153,14 @@ namespace FendaVia.ICM
                 // Each registration maps a column name to a node property; GetIndexes resolves
                 // their positions from the header row before any data row is parsed.
                 var nodeIndexes = ICMConfigurationHelper<Node>.Create()
-                    .RegisterHeader("node_id", node => node.NameId)
-                    .RegisterHeader("x", node => node.CoordinateX)
-                    .RegisterHeader("y", node => node.CoordinateY)
-                    .RegisterHeader("node_type", node => node.Type)
-                    .RegisterHeader("ground_level", node => node.GroundLevel)
-                    .RegisterHeader("flood_level", node => node.FloodLevel)
-                    .RegisterHeader("chamber_floor", node => node.ChamberFloor)
-                    .RegisterHeader("chamber_roof", node => node.ChamberRoof)
+                    .RegisterHeader(Node.IdHeader, node => node.NameId)
+                    .RegisterHeader(Node.XHeader, node => node.CoordinateX)
+                    .RegisterHeader(Node.YHeader, node => node.CoordinateY)
+                    .RegisterHeader(Node.NodeTypeHeader, node => node.Type)
+                    .RegisterHeader(Node.GroundLevelHeader, node => node.GroundLevel)
+                    .RegisterHeader(Node.FloodLevelHeader, node => node.FloodLevel)
+                    .RegisterHeader(Node.ChamberFloorHeader, node => node.ChamberFloor)
+                    .RegisterHeader(Node.ChamberRoofHeader, node => node.ChamberRoof)
                     .GetIndexes(header)
                     .GetHeaders();
 
@@ -213,10 +213,10 @@ namespace FendaVia.ICM
                 // These columns are shared by every link section; type-specific columns are added
                 // below according to the section.
                 helper
-                    .RegisterHeader("link_suffix", link => link.LinkSuffix)
-                    .RegisterHeader("ds_node_id", link => link.DownStreamNodeName)
-                    .RegisterHeader("us_node_id", link => link.UpStreamNodeName)
-                    .RegisterHeader("link_type", link => link.Type);
+                    .RegisterHeader(Link.LinkSuffixHeader, link => link.LinkSuffix)
+                    .RegisterHeader(Link.DownStreamNodeIdHeader, link => link.DownStreamNodeName)
+                    .RegisterHeader(Link.UpStreamNodeHeader, link => link.UpStreamNodeName)
+                    .RegisterHeader(Link.LinkTypeHeader, link => link.Type);
 
                 // Section names are compared exactly, including case, so a caller passing another
                 // casing gets only the common columns.
@@ -225,38 +225,38 @@ namespace FendaVia.ICM
                     case "**** hw_conduit":
                         // Registrations target the subtype property, so these columns only fill
                         // values when the created link is of that subtype.
-                        helper.RegisterHeader<Conduit, double>("conduit_length", conduit => conduit.Length);
-                        helper.RegisterHeader<Conduit, double>("conduit_height", conduit => conduit.Height);
-                        helper.RegisterHeader<Conduit, double>("us_invert", conduit => conduit.UpStreamInvertLevel);
-                        helper.RegisterHeader<Conduit, double>("ds_invert", conduit => conduit.DsStreamInvertLevel);
+                        helper.RegisterHeader<Conduit, double>(Conduit.ConduitLengthHeader, conduit => conduit.Length);
+                        helper.RegisterHeader<Conduit, double>(Conduit.ConduitHeightHeader, conduit => conduit.Height);
+                        helper.RegisterHeader<Conduit, double>(Conduit.ConduitUpStreamInvertHeader, conduit => conduit.UpStreamInvertLevel);
+                        helper.RegisterHeader<Conduit, double>(Conduit.ConduitDsStreamInvertHeader, conduit => conduit.DsStreamInvertLevel);
                         break;
                     case "**** hw_weir":
-                        helper.RegisterHeader<Weir, double>("crest", weir => weir.Crest);
-                        helper.RegisterHeader<Weir, double>("maximum_crest", weir => weir.MaxHeight);
-                        helper.RegisterHeader<Weir, double>("minimum_crest", weir => weir.MinHeight);
-                        helper.RegisterHeader<Weir, double>("threshold", weir => weir.ThresholdValue);
-                        helper.RegisterHeader<Weir, double>("positive_speed", weir => weir.RatesChangePositive);
-                        helper.RegisterHeader<Weir, double>("negative_speed", weir => weir.RatesChangeNegative);
+                        helper.RegisterHeader<Weir, double>(Weir.WeirCrestHeader, weir => weir.Crest);
+                        helper.RegisterHeader<Weir, double>(Weir.WeirMaximumHeader, weir => weir.MaxHeight);
+                        helper.RegisterHeader<Weir, double>(Weir.WeirMinimumHeader, weir => weir.MinHeight);
+                        helper.RegisterHeader<Weir, double>(Weir.ThresholdValueHeader, weir => weir.ThresholdValue);
+                        helper.RegisterHeader<Weir, double>(Weir.RatesChangePositiveHeader, weir => weir.RatesChangePositive);
+                        helper.RegisterHeader<Weir, double>(Weir.RatesChangeNegativeHeader, weir => weir.RatesChangeNegative);
                         break;
                     case "**** hw_sluice":
-                        helper.RegisterHeader<Sluice, double>("maximum_opening", sluice => sluice.MaxOpening);
-                        helper.RegisterHeader<Sluice, double>("minimum_opening", sluice => sluice.MinOpening);
-                        helper.RegisterHeader<Sluice, double>("invert", sluice => sluice.InvertLevel);
-                        helper.RegisterHeader<Sluice, double>("opening", sluice => sluice.InitialValue);
-                        helper.RegisterHeader<Sluice, double>("threshold", sluice => sluice.ThresholdValue);
-                        helper.RegisterHeader<Sluice, double>("positive_speed", sluice => sluice.RatesChangePositive);
-                        helper.RegisterHeader<Sluice, double>("negative_speed", sluice => sluice.RatesChangeNegative);
+                        helper.RegisterHeader<Sluice, double>(Sluice.MaxOpeningHeader, sluice => sluice.MaxOpening);
+                        helper.RegisterHeader<Sluice, double>(Sluice.MinOpeningHeader, sluice => sluice.MinOpening);
+                        helper.RegisterHeader<Sluice, double>(Sluice.InvertHeader, sluice => sluice.InvertLevel);
+                        helper.RegisterHeader<Sluice, double>(Sluice.InitialValueHeader, sluice => sluice.InitialValue);
+                        helper.RegisterHeader<Sluice, double>(Sluice.ThresholdValueHeader, sluice => sluice.ThresholdValue);
+                        helper.RegisterHeader<Sluice, double>(Sluice.RatesChangePositiveHeader, sluice => sluice.RatesChangePositive);
+                        helper.RegisterHeader<Sluice, double>(Sluice.RatesChangeNegativeHeader, sluice => sluice.RatesChangeNegative);
                         break;
                     case "**** hw_orifice":
-                        helper.RegisterHeader<Orifice, double>("diameter", orifice => orifice.Diameter);
-                        helper.RegisterHeader<Orifice, double>("invert", orifice => orifice.InvertLevel);
+                        helper.RegisterHeader<Orifice, double>(Orifice.OrificeDiameterHeader, orifice => orifice.Diameter);
+                        helper.RegisterHeader<Orifice, double>(Orifice.OrificeInvertHeader, orifice => orifice.InvertLevel);
                         break;
                     case "**** hw_pump":
                         // Pumps map flow change rates and threshold; "threshold" is also used by
                         // weirs and sluices, each bound to its own subtype property.
-                        helper.RegisterHeader<Pump, double>("positive_change_in_flow", Pump => Pump.RatesChangePositive);
-                        helper.RegisterHeader<Pump, double>("negative_change_in_flow", Pump => Pump.RatesChangeNegative);
-                        helper.RegisterHeader<Pump, double>("threshold", Pump => Pump.ThresholdValue);
+                        helper.RegisterHeader<Pump, double>(Pump.RatesChangePositiveHeader, Pump => Pump.RatesChangePositive);
+                        helper.RegisterHeader<Pump, double>(Pump.RatesChangeNegativeHeader, Pump => Pump.RatesChangeNegative);
+                        helper.RegisterHeader<Pump, double>(Pump.ThresholdValueHeader, Pump => Pump.ThresholdValue);
                         break;
                 }
 

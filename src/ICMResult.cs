@@ -6,7 +6,7 @@ namespace FendaVia.ICM
     /// States a simulation can be in. The contract namespace has to match on both ends for
     /// serialization.
     /// </summary>
-    [DataContract(Namespace = "http://schemas.fendavia.com/influx/icm/1.0.0")]
+    [DataContract(Namespace = Consts.DataContractNamespace)]
     public enum ICMSimStatus
     {
         [EnumMember] Running,
@@ -20,7 +20,7 @@ namespace FendaVia.ICM
     /// <summary>
     /// Type tags written in RANGE records.
     /// </summary>
-    [DataContract(Namespace = "http://schemas.fendavia.com/influx/icm/1.0.0")]
+    [DataContract(Namespace = Consts.DataContractNamespace)]
     public enum RangeType
     {
         [EnumMember] T, //Time.
@@ -35,7 +35,7 @@ namespace FendaVia.ICM
     /// <summary>
     /// Ways an RTC input can be read.
     /// </summary>
-    [DataContract(Namespace = "http://schemas.fendavia.com/influx/icm/1.0.0")]
+    [DataContract(Namespace = Consts.DataContractNamespace)]
     public enum InputType
     {
         [EnumMember] LEV,
@@ -47,7 +47,7 @@ namespace FendaVia.ICM
     /// <summary>
     /// The kinds of regulator that an RTCRegulator can drive.
     /// </summary>
-    [DataContract(Namespace = "http://schemas.fendavia.com/influx/icm/1.0.0")]
+    [DataContract(Namespace = Consts.DataContractNamespace)]
     public enum RegulatorType
     {
         [EnumMember] PUMP,
@@ -55,7 +55,7 @@ namespace FendaVia.ICM
         [EnumMember] GATE
     }
 
-    [DataContract(Namespace = "http://schemas.fendavia.com/influx/icm/1.0.0")]
+    [DataContract(Namespace = Consts.DataContractNamespace)]
     public enum ICMExecutionResult
     {
         [EnumMember] Success,

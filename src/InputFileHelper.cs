@@ -191,19 +191,19 @@ namespace FendaVia.ICM
                 switch (input.InputType)
                 {
                     case InputType.QIN:
-                        filename = "Inflow.qin";
+                        filename = ICMRunFiles.InflowFile;
                         fileContent = InputFileHelper.CreateICMFileQinOrLev(input);
                         break;
                     case InputType.LEV:
-                        filename = "Level.lev";
+                        filename = ICMRunFiles.LevelFile;
                         fileContent = InputFileHelper.CreateICMFileQinOrLev(input);
                         break;
                     case InputType.RED:
-                        filename = "Rain.red";
+                        filename = ICMRunFiles.RainFile;
                         fileContent = InputFileHelper.CreateICMFileRED(input);
                         break;
                 }
-                var file = Path.Combine(runDirectory, "Input", filename);
+                var file = Path.Combine(runDirectory, ICMRunFiles.InputFilesDirectory, filename);
                 if (!string.IsNullOrWhiteSpace(file) && !string.IsNullOrWhiteSpace(fileContent))
                 {
                     File.WriteAllText(file, fileContent);

@@ -14,10 +14,10 @@ namespace FendaVia.ICM
         {
             // Backslashes are replaced so the relative paths given to Ruby File.join use forward
             // slashes on every platform.
-            var rainfallPath = Path.Combine("Input", "Rain.red").Replace('\\', '/');
-            var inflowPath = Path.Combine("Input", "Inflow.qin").Replace('\\', '/');
-            var levelPath = Path.Combine("Input", "Level.lev").Replace('\\', '/');
-            var rtcRunPath = Path.Combine("Input", "run.rtc").Replace('\\', '/');
+            var rainfallPath = Path.Combine(ICMRunFiles.InputFilesDirectory, ICMRunFiles.RainFile).Replace('\\', '/');
+            var inflowPath = Path.Combine(ICMRunFiles.InputFilesDirectory, ICMRunFiles.InflowFile).Replace('\\', '/');
+            var levelPath = Path.Combine(ICMRunFiles.InputFilesDirectory, ICMRunFiles.LevelFile).Replace('\\', '/');
+            var rtcRunPath = Path.Combine(ICMRunFiles.InputFilesDirectory, ICMRunFiles.RTCFile).Replace('\\', '/');
             var builder = new StringBuilder();
             #region Libraries
             builder.AppendLine("require 'securerandom'");
@@ -31,7 +31,7 @@ namespace FendaVia.ICM
             builder.AppendLine($"level_path = File.join(current_directory, '{levelPath}')");
             builder.AppendLine($"inflow_path = File.join(current_directory, '{inflowPath}')");
             builder.AppendLine($"rtc_path = File.join(current_directory, '{rtcRunPath}')");
-            builder.AppendLine("output_folder = File.join(current_directory, 'Output')");
+            builder.AppendLine($"output_folder = File.join(current_directory, '{ICMRunFiles.ResultDirectory}')");
 
             builder.AppendLine();
             builder.AppendLine("puts 'end of directory'");
@@ -53,7 +53,7 @@ namespace FendaVia.ICM
             builder.AppendLine();
             builder.AppendLine("puts 'find object model group'");
             builder.AppendLine("# get the model network");
-            builder.AppendLine($"model_network = db.find_model_object '{"Model Network"}','{EscapeRubyString(parameters.ModelNetwork)}'");
+            builder.AppendLine($"model_network = db.find_model_object '{ICMObjectType.ModelNetwork}','{EscapeRubyString(parameters.ModelNetwork)}'");
             builder.AppendLine();
             builder.AppendLine("puts 'find object model network'");
             builder.AppendLine("on = model_network.open");
@@ -65,21 +65,21 @@ namespace FendaVia.ICM
             builder.AppendLine("selection = nil");
             builder.AppendLine("attributeFilterArray = nil");
             builder.AppendLine("# get the waste water");
-            builder.AppendLine($"waste_water = model_group.find_child_model_object '{"Waste Water"}','{EscapeRubyString(parameters.WasteWater)}'");
+            builder.AppendLine($"waste_water = model_group.find_child_model_object '{ICMObjectType.WasteWater}','{EscapeRubyString(parameters.WasteWater)}'");
             builder.AppendLine();
             builder.AppendLine("puts 'find object waste water'");
             builder.AppendLine("if (File.file?(rain_path))");
             // Imported objects are named run name plus "Rainfall", "Level" or "Inflow".
             // BuildDeleteRunScript deletes exactly these names, so both places must stay in step.
-            builder.AppendLine($"rainfall = model_group.import_new_model_object '{"Rainfall Event"}','{EscapeRubyString(parameters.RunName)}Rainfall','',rain_path,0");
+            builder.AppendLine($"rainfall = model_group.import_new_model_object '{ICMObjectType.RainFall}','{EscapeRubyString(parameters.RunName)}Rainfall','',rain_path,0");
             builder.AppendLine("puts 'use rainfall'");
             builder.AppendLine("end");
             builder.AppendLine("if (File.file?(level_path))");
-            builder.AppendLine($"level = model_group.import_new_model_object '{"Level"}','{EscapeRubyString(parameters.RunName)}Level','',level_path,0");
+            builder.AppendLine($"level = model_group.import_new_model_object '{ICMObjectType.Level}','{EscapeRubyString(parameters.RunName)}Level','',level_path,0");
             builder.AppendLine("puts 'use level'");
             builder.AppendLine("end");
             builder.AppendLine("if (File.file?(inflow_path))");
-            builder.AppendLine($"inflow = model_group.import_new_model_object '{"Inflow"}','{EscapeRubyString(parameters.RunName)}Inflow','',inflow_path,0");
+            builder.AppendLine($"inflow = model_group.import_new_model_object '{ICMObjectType.Inflow}','{EscapeRubyString(parameters.RunName)}Inflow','',inflow_path,0");
             builder.AppendLine("puts 'use inflow'");
             builder.AppendLine("end");
             // The RTC text is written to the network's hw_rtc row inside a transaction on the base
@@ -111,7 +111,7 @@ namespace FendaVia.ICM
                     builder.AppendLine("on.transaction_begin");
                     // The selection list is named run name plus "MySelection", which
                     // BuildDeleteRunScript also removes.
-                    builder.AppendLine($"selection = model_group.new_model_object('{"Selection List"}', '{EscapeRubyString(parameters.RunName)}MySelection')");
+                    builder.AppendLine($"selection = model_group.new_model_object('{ICMObjectType.SelectionList}', '{EscapeRubyString(parameters.RunName)}MySelection')");
                     builder.AppendLine("on.transaction_commit");
                     builder.AppendLine("# set your selection list");
                     parameters.SelectedNodeIDs?.ForEach(item =>
@@ -150,7 +150,7 @@ namespace FendaVia.ICM
             builder.AppendLine($"runParamHash['ExitOnFailedInit'] = {(parameters.ExitOnFailedInit == 1 ? "true" : "false")}");
             // When no previous run of that name exists, previous_run is nil and the run starts
             // without an initial state.
-            builder.AppendLine($"previous_run = model_group.find_child_model_object '{"Run"}','{EscapeRubyString(parameters.PreviousRunName)}'");
+            builder.AppendLine($"previous_run = model_group.find_child_model_object '{ICMObjectType.Run}','{EscapeRubyString(parameters.PreviousRunName)}'");
             builder.AppendLine("if (!previous_run.nil?)");
             // The new run starts from the final state of the previous run's first simulation. Its
             // result files are copied into this run's log folder, which is under the same database
@@ -158,7 +158,7 @@ namespace FendaVia.ICM
             builder.AppendLine("runParamHash['Sim'] = previous_run.children[0]");
             builder.AppendLine("runParamHash['Always Use Final State'] = true");
             builder.AppendLine("puts 'Copy previous run sims into current run output'");
-            builder.AppendLine("previousFolder = File.join(File.expand_path('..', current_directory), '" + EscapeRubyString(parameters.PreviousRunName) + "', 'Output', guid_db)");
+            builder.AppendLine("previousFolder = File.join(File.expand_path('..', current_directory), '" + EscapeRubyString(parameters.PreviousRunName) + "', '" + ICMRunFiles.ResultDirectory + "', guid_db)");
             builder.AppendLine("previousSims = \"#{previousFolder}/#{previous_run.children[0].type}#{previous_run.children[0].id.to_s}.*\"");
             builder.AppendLine("FileUtils.copy Dir[\"#{previousSims}\"], log_folder");
             builder.AppendLine("puts 'use previous run '");
@@ -173,7 +173,7 @@ namespace FendaVia.ICM
             builder.AppendLine("#if run exist delete it");
             // Any run with the same name is deleted before new_run, so re-running a name replaces
             // it.
-            builder.AppendLine($"Run_Exist = model_group.find_child_model_object '{"Run"}','{EscapeRubyString(parameters.RunName)}'");
+            builder.AppendLine($"Run_Exist = model_group.find_child_model_object '{ICMObjectType.Run}','{EscapeRubyString(parameters.RunName)}'");
             builder.AppendLine("if (!Run_Exist.nil?)");
             builder.AppendLine(" Run_Exist.delete");
             builder.AppendLine("end");
@@ -199,7 +199,7 @@ namespace FendaVia.ICM
             builder.AppendLine("end");
             builder.AppendLine("puts sim.status");
             // SimStatus.txt next to the script holds the final status for the caller to read.
-            builder.AppendLine($"simRunSucess = File.join(current_directory, '{"SimStatus.txt"}')");
+            builder.AppendLine($"simRunSucess = File.join(current_directory, '{ICMRunFiles.SimStatus}')");
             builder.AppendLine($"result = File.open(simRunSucess, 'w') do | line |");
             builder.AppendLine("line.puts sim.status");
             builder.AppendLine("end");
@@ -226,11 +226,11 @@ namespace FendaVia.ICM
             {
                 // Each run name removes the run and then every input object created for it.
                 // Objects not found are skipped.
-                builder.AppendLine(DeleteModelChildObject(runName, "Run"));
-                builder.AppendLine(DeleteModelChildObject($"{runName}Rainfall", "Rainfall Event"));
-                builder.AppendLine(DeleteModelChildObject($"{runName}Level", "Level"));
-                builder.AppendLine(DeleteModelChildObject($"{runName}Inflow", "Inflow"));
-                builder.AppendLine(DeleteModelChildObject($"{runName}MySelection", "Selection List"));
+                builder.AppendLine(DeleteModelChildObject(runName, ICMObjectType.Run));
+                builder.AppendLine(DeleteModelChildObject($"{runName}Rainfall", ICMObjectType.RainFall));
+                builder.AppendLine(DeleteModelChildObject($"{runName}Level", ICMObjectType.Level));
+                builder.AppendLine(DeleteModelChildObject($"{runName}Inflow", ICMObjectType.Inflow));
+                builder.AppendLine(DeleteModelChildObject($"{runName}MySelection", ICMObjectType.SelectionList));
             }
             return builder.ToString();
         }
@@ -240,7 +240,7 @@ namespace FendaVia.ICM
             var builder = new StringBuilder();
             builder.AppendLine($"db=WSApplication.open nil,false");
             builder.AppendLine("current_directory = File.dirname(__FILE__)");
-            builder.AppendLine($"runList = File.join(current_directory, '{"ResultRunList.txt"}')");
+            builder.AppendLine($"runList = File.join(current_directory, '{ICMRunFiles.ResultRunListFile}')");
             builder.AppendLine($"result = File.open(runList, 'w') do | line |");
             builder.AppendLine(" db.root_model_objects.each do | o |");
             builder.AppendLine(" o.children.each do | c |");
@@ -281,7 +281,7 @@ namespace FendaVia.ICM
             builder.AppendLine($"modelGroup = db.model_object '{$"MODG~{EscapeRubyString(modelGroup)}"}'");
             builder.AppendLine($"modelObject = modelGroup.find_child_model_object '{EscapeRubyString(type)}','{EscapeRubyString(objectName)}'");
             builder.AppendLine("current_directory = File.dirname(__FILE__)");
-            builder.AppendLine($"checkExistenceResult = File.join(current_directory, '{"CheckExistenceResult.txt"}')");
+            builder.AppendLine($"checkExistenceResult = File.join(current_directory, '{ICMRunFiles.CheckExistenceResult}')");
             builder.AppendLine($"result = File.open(checkExistenceResult, 'w') do | line |");
             // The file holds 'true' or 'false' depending on whether the object was found.
             builder.AppendLine("if(!modelObject.nil?)");
@@ -313,7 +313,7 @@ namespace FendaVia.ICM
             var builder = new StringBuilder();
             builder.AppendLine("# get current directory");
             builder.AppendLine("current_directory = File.dirname(__FILE__)");
-            builder.AppendLine("result_file_path = File.join(current_directory, 'workingFolderPath.txt')");
+            builder.AppendLine($"result_file_path = File.join(current_directory, '{ICMRunFiles.workingFolderPath}')");
             builder.AppendLine("# get current working folder for ICM application");
             builder.AppendLine("db=WSApplication.open nil,false");
             builder.AppendLine("guid_db = db.guid");
