@@ -8,7 +8,7 @@ using FendaVia.ICM.Entities;
 
 namespace FendaVia.ICM
 {
-    public class HeaderIndex<TProject> where TProject : ICMObject
+    public class HeaderIndex<TObject> where TObject : ICMObject
     {
         private HeaderIndex(string header, PropertyInfo property)
         {
@@ -22,23 +22,23 @@ namespace FendaVia.ICM
 
         public PropertyInfo Property { get; private set; }
 
-        public static HeaderIndex<TProject> CreateHeader<TPropertyI>(
-           string header, Expression<Func<TProject, TPropertyI>> icmExpression)
+        public static HeaderIndex<TObject> CreateHeader<TProperty>(
+           string header, Expression<Func<TObject, TProperty>> icmExpression)
         {
-            return HeaderIndex<TProject>.CreateHeader<TProject, TPropertyI>(header, icmExpression);
+            return HeaderIndex<TObject>.CreateHeader<TObject, TProperty>(header, icmExpression);
         }
 
-        public static HeaderIndex<TProject> CreateHeader<TProjectInstance, TPropertyI>(
-            string header, Expression<Func<TProjectInstance, TPropertyI>> icmExpression)
-            where TProjectInstance : TProject
+        public static HeaderIndex<TObject> CreateHeader<TObjectInstance, TProperty>(
+            string header, Expression<Func<TObjectInstance, TProperty>> icmExpression)
+            where TObjectInstance : TObject
         {
             var memberExpression = icmExpression.Body as MemberExpression;
             var propertyName = memberExpression.Member.Name;
-            var property = typeof(TProjectInstance).GetProperty(propertyName);
-            return new HeaderIndex<TProject>(header, property);
+            var property = typeof(TObjectInstance).GetProperty(propertyName);
+            return new HeaderIndex<TObject>(header, property);
         }
 
-        public void Process(TProject instance, string value)
+        public void Process(TObject instance, string value)
         {
             if (string.IsNullOrWhiteSpace(value))
             {
@@ -59,7 +59,7 @@ namespace FendaVia.ICM
             }
             else if (propertyType == typeof(Dictionary<double, double>))
             {
-                var dictionary = this.ConvertToDoubleArray(value);
+                var dictionary = this.ConvertToDictionary(value);
                 this.Property.SetValue(instance, dictionary);
             }
             else if (propertyType == typeof(LinkType))
@@ -78,7 +78,7 @@ namespace FendaVia.ICM
             }
         }
 
-        private Dictionary<double, double> ConvertToDoubleArray(string input)
+        private Dictionary<double, double> ConvertToDictionary(string input)
         {
             var result = new Dictionary<double, double>();
             var values = input.Split(new string[] { ",}" }, StringSplitOptions.None).ToList();

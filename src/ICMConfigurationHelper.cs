@@ -6,38 +6,38 @@ using FendaVia.ICM.Entities;
 
 namespace FendaVia.ICM
 {
-    public class ICMConfigurationHelper<TProject> where TProject : ICMObject
+    public class ICMConfigurationHelper<TObject> where TObject : ICMObject
     {
-        private List<HeaderIndex<TProject>> headers;
+        private List<HeaderIndex<TObject>> headers;
 
         private ICMConfigurationHelper()
         {
-            this.headers = new List<HeaderIndex<TProject>>();
+            this.headers = new List<HeaderIndex<TObject>>();
         }
 
-        public static ICMConfigurationHelper<TProject> Create()
+        public static ICMConfigurationHelper<TObject> Create()
         {
-            return new ICMConfigurationHelper<TProject>();
+            return new ICMConfigurationHelper<TObject>();
         }
 
-        public ICMConfigurationHelper<TProject> RegisterHeader<TPropertyI>(
+        public ICMConfigurationHelper<TObject> RegisterHeader<TProperty>(
             string headerName,
-            Expression<Func<TProject, TPropertyI>> icmExpression)
+            Expression<Func<TObject, TProperty>> icmExpression)
         {
-            return this.RegisterHeader<TProject, TPropertyI>(headerName, icmExpression);
+            return this.RegisterHeader<TObject, TProperty>(headerName, icmExpression);
         }
 
-        public ICMConfigurationHelper<TProject> RegisterHeader<TProjectinstance, TPropertyI>(
+        public ICMConfigurationHelper<TObject> RegisterHeader<TObjectInstance, TProperty>(
             string headerName,
-            Expression<Func<TProjectinstance, TPropertyI>> icmExpression)
-             where TProjectinstance : TProject
+            Expression<Func<TObjectInstance, TProperty>> icmExpression)
+             where TObjectInstance : TObject
         {
-            var header = HeaderIndex<TProject>.CreateHeader<TProjectinstance, TPropertyI>(headerName, icmExpression);
+            var header = HeaderIndex<TObject>.CreateHeader<TObjectInstance, TProperty>(headerName, icmExpression);
             this.headers.Add(header);
             return this;
         }
 
-        public ICMConfigurationHelper<TProject> GetIndexes(string headerLine)
+        public ICMConfigurationHelper<TObject> GetIndexes(string headerLine)
         {
             var separator = new string[] { "," };
             var splitedHeader = headerLine.Split(separator, StringSplitOptions.None).ToList();
@@ -54,7 +54,7 @@ namespace FendaVia.ICM
             return this;
         }
 
-        public HeaderIndex<TProject>[] GetHeaders()
+        public HeaderIndex<TObject>[] GetHeaders()
         {
             return this.headers.ToArray();
         }

@@ -254,9 +254,9 @@ namespace FendaVia.ICM
                     case "**** hw_pump":
                         // Pumps map flow change rates and threshold; "threshold" is also used by
                         // weirs and sluices, each bound to its own subtype property.
-                        helper.RegisterHeader<Pump, double>(Pump.RatesChangePositiveHeader, Pump => Pump.RatesChangePositive);
-                        helper.RegisterHeader<Pump, double>(Pump.RatesChangeNegativeHeader, Pump => Pump.RatesChangeNegative);
-                        helper.RegisterHeader<Pump, double>(Pump.ThresholdValueHeader, Pump => Pump.ThresholdValue);
+                        helper.RegisterHeader<Pump, double>(Pump.RatesChangePositiveHeader, pump => pump.RatesChangePositive);
+                        helper.RegisterHeader<Pump, double>(Pump.RatesChangeNegativeHeader, pump => pump.RatesChangeNegative);
+                        helper.RegisterHeader<Pump, double>(Pump.ThresholdValueHeader, pump => pump.ThresholdValue);
                         break;
                 }
 

@@ -24,18 +24,18 @@ namespace FendaVia.ICM
                 inputData.TimeStep = timeStep;
                 // The resampling end is pushed one step past endTime, so the series reaches
                 // endTime plus one step.
-                var ed = endTime + timeStep;
+                var resampleEnd = endTime + timeStep;
                 // foreach input create the values
-                foreach (var e in groupedInputs)
+                foreach (var groupedInput in groupedInputs)
                 {
-                    ICMSample sample = new ICMSample(e.Id);
+                    ICMSample sample = new ICMSample(groupedInput.Id);
                     // A zero-valued series resampled over the same range only fixes the length of
                     // the summed list. Every grouped input is then added onto it element by
                     // element.
-                    var rassample = SampleHelper.ResampleData(startTime, ed, new Sample[] { new Sample { Time = startTime, Value = 0.0 } }, timeStep);
-                    var valuesTotal = rassample.Select(resampled => resampled.Value).ToList();
+                    var zeroSamples = SampleHelper.ResampleData(startTime, resampleEnd, new Sample[] { new Sample { Time = startTime, Value = 0.0 } }, timeStep);
+                    var valuesTotal = zeroSamples.Select(resampled => resampled.Value).ToList();
 
-                    foreach (var value in e.Samples)
+                    foreach (var samples in groupedInput.Samples)
                     {
                         Sample[] datasResampled = new[] { new Sample { Time = startTime, Value = 0.0 } };
                         switch (type)
@@ -43,10 +43,10 @@ namespace FendaVia.ICM
                             case InputType.RED:
                                 // Rainfall has its own resampling; every other input type uses the
                                 // generic one.
-                                datasResampled = SampleHelper.ResampleRainData(startTime, ed, value, inputData.TimeStep);
+                                datasResampled = SampleHelper.ResampleRainData(startTime, resampleEnd, samples, inputData.TimeStep);
                                 break;
                             default:
-                                datasResampled = SampleHelper.ResampleData(startTime, ed, value, inputData.TimeStep);
+                                datasResampled = SampleHelper.ResampleData(startTime, resampleEnd, samples, inputData.TimeStep);
                                 break;
                         }
                         // The loop runs over the length of valuesTotal, so each resampled series

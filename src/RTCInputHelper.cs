@@ -112,19 +112,19 @@ namespace FendaVia.ICM
                 int insertIndex = rtc.Count;
 
                 // verifier si le fichier de baserModeleur possède des regulateurs déjà crée
-                bool insertAtend = true;
+                bool insertAtEnd = true;
                 if (rtc.Count != 0)
                 {
                     int index = RTCInputHelper.FindNextRegulatorIndex(regulatorName, rtc);
                     if (index != -1)
                     {
-                        insertAtend = false;
+                        insertAtEnd = false;
                         insertIndex = index;
                     }
                 }
 
                 rtcContent.Add("   COMMENT Add dynamic rules by script");
-                if (insertAtend)
+                if (insertAtEnd)
                 {
                     rtcContent.Add(regulator.CreateHeaderLine());
                 }
@@ -136,13 +136,13 @@ namespace FendaVia.ICM
                     int index = 0;
                     foreach (var input in regulator.Inputs)
                     {
-                        var input2 = input as RTCPIDInput;
-                        if (input2 != null)
+                        var pidInput = input as RTCPIDInput;
+                        if (pidInput != null)
                         {
                             string objectName = input.ObjectId;
-                            var regWithPID = RTCInputHelper.CreatePID(regType, objectName, input2, distance, index);
+                            var pidContent = RTCInputHelper.CreatePID(regType, objectName, pidInput, distance, index);
 
-                            rtcContent.Add(regWithPID);
+                            rtcContent.Add(pidContent);
                         }
                         else
                         {
@@ -184,13 +184,13 @@ namespace FendaVia.ICM
                 // control to the named controller.
                 if (string.IsNullOrEmpty(controllerName))
                 {
-                    RTCRule lupin = new RTCFixedPositionRule(name, sample.Value);
-                    rules.Add(lupin);
+                    RTCRule rule = new RTCFixedPositionRule(name, sample.Value);
+                    rules.Add(rule);
                 }
                 else
                 {
-                    RTCRule lupin = new RTCFixedControlRule(name, sample.Value, controllerName);
-                    rules.Add(lupin);
+                    RTCRule rule = new RTCFixedControlRule(name, sample.Value, controllerName);
+                    rules.Add(rule);
                 }
             }
 
@@ -207,8 +207,8 @@ namespace FendaVia.ICM
 
             if (input != null && input.Samples != null && input.Samples.Length != 0)
             {
-                var context = "Range{0}{1}";
-                var rangeName = string.Format(context, input.RangeType.ToString(), startIndex);
+                var rangeNameFormat = "Range{0}{1}";
+                var rangeName = string.Format(rangeNameFormat, input.RangeType.ToString(), startIndex);
 
                 RTCRange lastRange = null;
                 switch (input.RangeType)
@@ -344,8 +344,8 @@ namespace FendaVia.ICM
             var sample = samples[0];
             foreach (var nextSample in samples.Skip(1))
             {
-                var time2 = new RTCRangeTime(string.Format("T{0}", startIndex++), sample.Time, nextSample.Time);
-                times.Add(time2);
+                var range = new RTCRangeTime(string.Format("T{0}", startIndex++), sample.Time, nextSample.Time);
+                times.Add(range);
 
                 sample = nextSample;
             }

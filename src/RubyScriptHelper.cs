@@ -295,13 +295,13 @@ namespace FendaVia.ICM
 
         public static string AddResultFilter(List<ICMResultType> types)
         {
-            var linkAttributeList = types.Where(type => type.ToString().StartsWith("Node"));
-            var nodeAttributeList = types.Where(type => type.ToString().StartsWith("Link"));
+            var nodeAttributeList = types.Where(type => type.ToString().StartsWith("Node"));
+            var linkAttributeList = types.Where(type => type.ToString().StartsWith("Link"));
 
-            var nodeList = string.Join(", ", linkAttributeList.Select(item => "\"" + ICMResultTypeParser.ToString(item) + "\""));
+            var nodeList = string.Join(", ", nodeAttributeList.Select(item => "\"" + ICMResultTypeParser.ToString(item) + "\""));
             nodeList = string.Concat("[", nodeList, "]");
             nodeList = string.Concat("[ \"Node\"", ",", nodeList, "]");
-            var linkList = string.Join(", ", nodeAttributeList.Select(item => "\"" + ICMResultTypeParser.ToString(item) + "\""));
+            var linkList = string.Join(", ", linkAttributeList.Select(item => "\"" + ICMResultTypeParser.ToString(item) + "\""));
             linkList = string.Concat("[", linkList, "]");
             linkList = string.Concat("[ \"Link\"", ",", linkList, "]");
             var attributeList = string.Concat("[", nodeList, ",", linkList, "]");

@@ -13,32 +13,32 @@ namespace FendaVia.ICM.Entities
         internal static string[] ConvertLineToString(string line)
         {
             var result = new List<string>();
-            var doubleSplitFormat = new[] { "," };
+            var separator = new[] { "," };
             var charactersToTrimEnd = new[] { ';' };
             // Only trailing semicolons are stripped from the whole line before it is split; the
             // quotes of a first or last field are kept so that field is joined like any other.
-            var stringdoubleArray = line.TrimEnd(charactersToTrimEnd).Split(doubleSplitFormat, StringSplitOptions.None);
-            var doubleQuotes = string.Empty;
-            foreach (var s in stringdoubleArray)
+            var fields = line.TrimEnd(charactersToTrimEnd).Split(separator, StringSplitOptions.None);
+            var quotedField = string.Empty;
+            foreach (var field in fields)
             {
                 // While a quoted field is open, the pieces that follow are collected until one
                 // ends with a quote.
-                if (!string.IsNullOrWhiteSpace(doubleQuotes))
+                if (!string.IsNullOrWhiteSpace(quotedField))
                 {
-                    if (s.EndsWith("\""))
+                    if (field.EndsWith("\""))
                     {
-                        var temp = doubleQuotes + "," + s;
+                        var joinedField = quotedField + "," + field;
                         // The joined field loses its first and last character, which are the
                         // surrounding quotes.
-                        result.Add(temp.Substring(1, temp.Length - 2));
-                        doubleQuotes = string.Empty;
+                        result.Add(joinedField.Substring(1, joinedField.Length - 2));
+                        quotedField = string.Empty;
                     }
-                    doubleQuotes = (string.IsNullOrWhiteSpace(doubleQuotes)) ? doubleQuotes : doubleQuotes + "," + s;
+                    quotedField = (string.IsNullOrWhiteSpace(quotedField)) ? quotedField : quotedField + "," + field;
                 }
-                else if (s.StartsWith("\"") && s.EndsWith("\"")) result.Add(s);
-                else if(s.StartsWith("\""))
-                    doubleQuotes = s;
-                else result.Add(s);
+                else if (field.StartsWith("\"") && field.EndsWith("\"")) result.Add(field);
+                else if(field.StartsWith("\""))
+                    quotedField = field;
+                else result.Add(field);
             }
 
             return result.ToArray();

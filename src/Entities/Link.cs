@@ -33,41 +33,41 @@ namespace FendaVia.ICM.Entities
         {
             Link result = null;
             var values = ConvertLineToString(line);
-            var node = headers.SingleOrDefault(e => e.Header == LinkTypeHeader);
-            if (node != null)
+            var linkTypeHeader = headers.SingleOrDefault(e => e.Header == LinkTypeHeader);
+            if (linkTypeHeader != null)
             {
-                if (node.Index.HasValue)
+                if (linkTypeHeader.Index.HasValue)
                 {
-                    var nodeTypeIndex = node.Index.Value;
+                    var linkTypeIndex = linkTypeHeader.Index.Value;
                     // The column index comes from the headers, so a short record makes this lookup
                     // throw.
-                    var nodeType = TypeParser.ParseLink(values[nodeTypeIndex]);
+                    var linkType = TypeParser.ParseLink(values[linkTypeIndex]);
                     // A type with no case here leaves result null, and the Process and NameId
                     // steps that follow then run on null.
-                    switch (nodeType)
+                    switch (linkType)
                     {
                         case LinkType.COND:
-                            result = new Conduit(nodeType);
+                            result = new Conduit(linkType);
                             break;
                         case LinkType.FIXPMP:
                         case LinkType.VSPPMP:
                         case LinkType.ROTPMP:
                         case LinkType.VFDPMP:
                         case LinkType.SCRPMP:
-                            result = new Pump(nodeType);
+                            result = new Pump(linkType);
                             break;
                         case LinkType.FLAP:
-                            result = new FlapValve(nodeType);
+                            result = new FlapValve(linkType);
                             break;
                         case LinkType.ORIFIC:
                         case LinkType.VLDORF:
-                            result = new Orifice(nodeType);
+                            result = new Orifice(linkType);
                             break;
                         case LinkType.SLUICE:
                         case LinkType.VSGATE:
                         case LinkType.RSGATE:
                         case LinkType.VRGATE:
-                            result = new Sluice(nodeType);
+                            result = new Sluice(linkType);
                             break;
                         case LinkType.WEIR:
                         case LinkType.VCWEIR:
@@ -76,7 +76,7 @@ namespace FendaVia.ICM.Entities
                         case LinkType.VNWEIR:
                         case LinkType.TRWEIR:
                         case LinkType.BRWEIR:
-                            result = new Weir(nodeType);
+                            result = new Weir(linkType);
                             break;
                     }
 

@@ -66,12 +66,12 @@ namespace FendaVia.ICM.Entities
         {
             Node result = null;
             var values = ConvertLineToString(line);
-            var node = headers.SingleOrDefault(e => e.Header == NodeTypeHeader);
-            if (node != null)
+            var nodeTypeHeader = headers.SingleOrDefault(e => e.Header == NodeTypeHeader);
+            if (nodeTypeHeader != null)
             {
-                if (node.Index.HasValue)
+                if (nodeTypeHeader.Index.HasValue)
                 {
-                    var nodeTypeIndex = node.Index.Value;
+                    var nodeTypeIndex = nodeTypeHeader.Index.Value;
                     var nodeType = TypeParser.ParseNode(values[nodeTypeIndex]);
                     // A node type with no case here leaves result null before the columns are
                     // processed.

@@ -19,16 +19,16 @@ namespace FendaVia.ICM.Results
 		/// <returns>A list of selected run</returns>
     public static List<string> GetRunList(string fileName)
 		{
-			List<string> RunList = new List<string>();
+			List<string> runList = new List<string>();
 			if (File.Exists(fileName))
 			{
-				RunList = File.ReadAllLines(fileName).ToList<string>();
+				runList = File.ReadAllLines(fileName).ToList<string>();
 			}
 			else
 			{
 				throw new FileNotFoundException(fileName);
 			}
-			return RunList;
+			return runList;
 		}
 
     /// <summary>
@@ -84,16 +84,16 @@ namespace FendaVia.ICM.Results
     /// <returns>result sub folder path</returns>
 		public static string getWorkingFolder(string fileName)
     {
-			string str = string.Empty;
+			string workingFolder = string.Empty;
 			if (File.Exists(fileName))
 			{
-				str = File.ReadAllText(fileName).TrimEnd(System.Environment.NewLine.ToCharArray());
+				workingFolder = File.ReadAllText(fileName).TrimEnd(System.Environment.NewLine.ToCharArray());
 			}
 			else
 			{
 				throw new FileNotFoundException(fileName);
 			}
-			return str;
+			return workingFolder;
     }
 
 		/// <summary>
@@ -105,7 +105,7 @@ namespace FendaVia.ICM.Results
 		/// <returns>Object result containning "sampling date - offset - value"</returns>
     public static ObjectResult[] ProcessFile(string fileName, ICMResultType type, string[] filter)
     {
-			List<ObjectResult> Items = new List<ObjectResult>();
+			List<ObjectResult> items = new List<ObjectResult>();
 			if (File.Exists(fileName))
       {
         string[] separator = { "," };
@@ -130,8 +130,8 @@ namespace FendaVia.ICM.Results
 						// filter throws. Duplicate header ids each become a separate ObjectResult.
 						if (filter.Contains(id))
 						{
-							Items.Add(item);
-							// indexList and Items are filled in the same order, so the n-th kept
+							items.Add(item);
+							// indexList and items are filled in the same order, so the n-th kept
 							// column feeds the n-th item below.
 							indexList.Add(index);
 						}
@@ -162,19 +162,19 @@ namespace FendaVia.ICM.Results
 						//get result objectID 
             foreach (int index in indexList)
             {
-							// Relies on Items and indexList staying aligned; iteratorObject walks
+							// Relies on items and indexList staying aligned; iteratorObject walks
 							// both together.
-							var value = Items[iteratorObject];
+							var item = items[iteratorObject];
 							if (string.IsNullOrEmpty(values[index]))
 							{
 								throw new NotSupportedException("Error occurs when reading result file :" + fileName + ", no result value for some node or link!");
 							}
 							// Values use invariant culture, while the date in column 0 uses the
 							// current culture.
-							double output = double.Parse(values[index].Trim(), CultureInfo.InvariantCulture);
+							double value = double.Parse(values[index].Trim(), CultureInfo.InvariantCulture);
 
-							ResultLine line2 = new ResultLine(date, offset, output);
-							value.Samples.Add(line2);
+							ResultLine resultLine = new ResultLine(date, offset, value);
+							item.Samples.Add(resultLine);
               iteratorObject++;
             }
           }
@@ -184,7 +184,7 @@ namespace FendaVia.ICM.Results
 			{
 				throw new FileNotFoundException(fileName);
 			}
-			return Items.ToArray();
+			return items.ToArray();
     }
 
     /// <summary>

@@ -34,15 +34,15 @@ namespace FendaVia.ICM.Execution.RTC
             // With no bounds at all the record ends after the distance, with no blank padding.
             if (!Min.HasValue && !Max.HasValue) return result.ToString();
 
-            if (Min.HasValue) AppendTimeRangeValue(result, Min.Value);
+            if (Min.HasValue) AppendRangeValue(result, Min.Value);
             else result.Append("               ");
             // When only Min is given, nothing is written after it.
-            if (Max.HasValue) AppendTimeRangeValue(result, Max.Value);
+            if (Max.HasValue) AppendRangeValue(result, Max.Value);
 
             return result.ToString();
         }
 
-        private static void AppendTimeRangeValue(StringBuilder builder, double value)
+        private static void AppendRangeValue(StringBuilder builder, double value)
         {
             // The value is already a string here, so the N4 format has no effect; only the width
             // of 14 applies.
