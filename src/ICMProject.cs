@@ -43,7 +43,7 @@ namespace FendaVia.ICM
         {
             // Splits on CRLF, CR and LF so files with any line ending give the same lines; empty
             // entries are kept and skipped later by the readers.
-            return Read(Encoding.UTF8.GetString(content).Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None).ToArray());
+            return Read(Encoding.UTF8.GetString(content).Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None));
         }
 
         /// <summary>
@@ -205,10 +205,6 @@ namespace FendaVia.ICM
                 // Skip the section header.
                 content = content.Skip(1).ToArray();
 
-                // Initial empty value is replaced once the helper has resolved indexes from the
-                // header.
-                var linkIndexes = new List<HeaderIndex<Link>>().ToArray();
-
                 var helper = ICMConfigurationHelper<Link>.Create();
                 // These columns are shared by every link section; type-specific columns are added
                 // below according to the section.
@@ -260,7 +256,7 @@ namespace FendaVia.ICM
                         break;
                 }
 
-                linkIndexes = helper
+                var linkIndexes = helper
                     .GetIndexes(header)
                     .GetHeaders();
 

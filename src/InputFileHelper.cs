@@ -37,7 +37,7 @@ namespace FendaVia.ICM
 
                     foreach (var samples in groupedInput.Samples)
                     {
-                        Sample[] datasResampled = new[] { new Sample { Time = startTime, Value = 0.0 } };
+                        Sample[] datasResampled;
                         switch (type)
                         {
                             case InputType.RED:
@@ -88,7 +88,6 @@ namespace FendaVia.ICM
                 {
                     icmFile.AppendLine($"            {sample.ObjectId}");
                 }
-                var dateParsing = inputData.Time;
                 for (int i = 0; i < numberElement; i++)
                 {
                     var stringLine = string.Empty;
@@ -98,11 +97,10 @@ namespace FendaVia.ICM
                         // separators. Keeping the first 8 characters gives every value a fixed
                         // 8-column field. For example, 1.5 becomes "1.500000" and 1234.5 becomes
                         // "1234.500".
-                        var convertedValue = $"{sample.Datas[i].ToString("F10", CultureInfo.InvariantCulture)}";
-                        stringLine += $"{convertedValue.Substring(0, 8)}";
+                        var convertedValue = sample.Datas[i].ToString("F10", CultureInfo.InvariantCulture);
+                        stringLine += convertedValue.Substring(0, 8);
                     }
-                    icmFile.AppendLine($"{stringLine}");
-                    dateParsing = dateParsing.Add(inputData.TimeStep);
+                    icmFile.AppendLine(stringLine);
                 }
                 icmFile.AppendLine("END");
 
@@ -138,12 +136,11 @@ namespace FendaVia.ICM
 
                 var time = inputData.Time.ToString("ddMMyyyyHHmmss");
                 var timestepsecond = $"{inputData.TimeStep.TotalSeconds}".PadLeft(5 - inputData.TimeStep.TotalSeconds.ToString().Length);
-                var str = $"    1 {time}  {timestepsecond}    {inputData.Datas.Count}";
-                icmFile.AppendLine(str);
+                icmFile.AppendLine($"    1 {time}  {timestepsecond}    {inputData.Datas.Count}");
                 icmFile.AppendLine(string.Empty);
                 foreach (var sample in inputData.Datas)
                 {
-                    icmFile.AppendLine($"{sample.ObjectId}");
+                    icmFile.AppendLine(sample.ObjectId);
                     icmFile.AppendLine(string.Empty);
                     icmFile.AppendLine(string.Empty);
                 }
@@ -151,7 +148,6 @@ namespace FendaVia.ICM
                 // line before the data rows.
                 icmFile.Remove(icmFile.Length - 1, 1);
 
-                var dateParsing = inputData.Time;
                 for (int i = 0; i < numberElement; i++)
                 {
                     var stringLine = string.Empty;
@@ -160,11 +156,10 @@ namespace FendaVia.ICM
                         // The same 8-character truncation as the inflow and level files applies
                         // after scaling to the hourly rate.
                         var rainfallResult = sample.Datas[i] * ratio;
-                        var convertedValue = $"{rainfallResult.ToString("F10", CultureInfo.InvariantCulture)}";
-                        stringLine += $"{convertedValue.Substring(0, 8)}";
+                        var convertedValue = rainfallResult.ToString("F10", CultureInfo.InvariantCulture);
+                        stringLine += convertedValue.Substring(0, 8);
                     }
-                    icmFile.AppendLine($"{stringLine}");
-                    dateParsing = dateParsing.Add(inputData.TimeStep);
+                    icmFile.AppendLine(stringLine);
                 }
                 icmFile.AppendLine("END");
 

@@ -284,7 +284,6 @@ namespace FendaVia.ICM
                 if (section != null)
                 {
                     var index = sections.IndexOf(section);
-                    var currentIndex = baseRTCContent.FindIndex(s => s == section);
                     // When the regulator's section is the last one, the insertion point is the
                     // end of the content, whose terminator the caller has already dropped.
                     nextIndex = baseRTCContent.Count;

@@ -49,7 +49,7 @@ namespace FendaVia.ICM
             builder.AppendLine("# get the model group");
             // The "MODG~" prefix addresses the model group by name. Names pass through
             // EscapeRubyString so quotes cannot end the Ruby literal.
-            builder.AppendLine($"model_group = db.model_object '{$"MODG~{EscapeRubyString(parameters.ModelGroup)}"}'");
+            builder.AppendLine($"model_group = db.model_object 'MODG~{EscapeRubyString(parameters.ModelGroup)}'");
             builder.AppendLine();
             builder.AppendLine("puts 'find object model group'");
             builder.AppendLine("# get the model network");
@@ -116,13 +116,13 @@ namespace FendaVia.ICM
                     builder.AppendLine("# set your selection list");
                     parameters.SelectedNodeIDs?.ForEach(item =>
                     {
-                        builder.AppendLine($"ro = on.row_object '{"_nodes"}', '{EscapeRubyString($"{item}")}'");
+                        builder.AppendLine($"ro = on.row_object '_nodes', '{EscapeRubyString(item)}'");
                         builder.AppendLine("ro.selected = true");
                     });
                     builder.AppendLine();
                     parameters.SelectedLinkIDs?.ForEach(item =>
                     {
-                        builder.AppendLine($"ro = on.row_object '{"_links"}', '{EscapeRubyString($"{item}")}'");
+                        builder.AppendLine($"ro = on.row_object '_links', '{EscapeRubyString(item)}'");
                         builder.AppendLine("ro.selected = true");
                     });
                     builder.AppendLine("#save the current selection to my model network");
@@ -181,8 +181,7 @@ namespace FendaVia.ICM
             builder.AppendLine("# create a new run for the model group with following parameters");
             // The nil arguments leave those run slots empty. Rainfall is nil when no rain file was
             // imported.
-            var command = $" run = model_group.new_run('{EscapeRubyString(parameters.RunName)}',{"model_network"},{"nil"},{"rainfall"},{"nil"},runParamHash)";
-            builder.AppendLine(command);
+            builder.AppendLine($" run = model_group.new_run('{EscapeRubyString(parameters.RunName)}',model_network,nil,rainfall,nil,runParamHash)");
             builder.AppendLine("# create sim array");
             builder.AppendLine("simsArray = Array.new");
             builder.AppendLine("sim = run.children[0]");
@@ -213,15 +212,14 @@ namespace FendaVia.ICM
             builder.AppendLine();
             builder.AppendLine("end");
 
-            var finalString = builder.ToString();
-            return finalString;
+            return builder.ToString();
         }
 
         public static string BuildDeleteRunScript(string modelGroup, List<string> runNames)
         {
             var builder = new StringBuilder();
             builder.AppendLine($"db=WSApplication.open nil,false");
-            builder.AppendLine($"model_group = db.model_object '{$"MODG~{EscapeRubyString(modelGroup)}"}'");
+            builder.AppendLine($"model_group = db.model_object 'MODG~{EscapeRubyString(modelGroup)}'");
             foreach (var runName in runNames)
             {
                 // Each run name removes the run and then every input object created for it.
@@ -278,7 +276,7 @@ namespace FendaVia.ICM
         {
             var builder = new StringBuilder();
             builder.AppendLine($"db=WSApplication.open nil,false");
-            builder.AppendLine($"modelGroup = db.model_object '{$"MODG~{EscapeRubyString(modelGroup)}"}'");
+            builder.AppendLine($"modelGroup = db.model_object 'MODG~{EscapeRubyString(modelGroup)}'");
             builder.AppendLine($"modelObject = modelGroup.find_child_model_object '{EscapeRubyString(type)}','{EscapeRubyString(objectName)}'");
             builder.AppendLine("current_directory = File.dirname(__FILE__)");
             builder.AppendLine($"checkExistenceResult = File.join(current_directory, '{ICMRunFiles.CheckExistenceResult}')");

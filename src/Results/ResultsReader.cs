@@ -22,7 +22,7 @@ namespace FendaVia.ICM.Results
 			List<string> runList = new List<string>();
 			if (File.Exists(fileName))
 			{
-				runList = File.ReadAllLines(fileName).ToList<string>();
+				runList = File.ReadAllLines(fileName).ToList();
 			}
 			else
 			{

@@ -7,14 +7,8 @@ namespace FendaVia.ICM.Execution.RTC
     {
         private const string RangeType = "Q";
 
-        /// <summary>
-        /// The base constructor already sets these same three properties.
-        /// </summary>
         public RTCFlowRange(string name, string objectName, double distance, double? minValue, double? maxValue) : base(name, objectName, distance, minValue, maxValue)
         {
-            ObjectName = objectName;
-            Min = minValue;
-            Max = maxValue;
         }
 
         public override string ToString()
